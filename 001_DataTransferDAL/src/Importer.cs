@@ -28,7 +28,7 @@ namespace DataTransfer.DAL
         {
             //LEGGI LE STRINGHE DI CONNESSIONE DAL CONFIG FILE
             MdbConnectionString = ConfigurationManager.ConnectionStrings["MdbLegacyImport_ConnectionString"].ConnectionString;
-            OracleConnectionString = ConfigurationManager.ConnectionStrings["cyratec_constring"].ConnectionString;
+            OracleConnectionString = ConfigurationManager.ConnectionStrings["eiseage_constring"].ConnectionString;
         }
 
         public Importer(string mdbConnectionString, string oracleConnectionString)
