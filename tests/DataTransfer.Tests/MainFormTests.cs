@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using DataTransfer.PL.WinForm;
 using Xunit;
@@ -23,7 +24,7 @@ namespace DataTransfer.Tests
             closer.Interval = 100;
             closer.Tick += delegate
             {
-                foreach (Form form in new List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)))
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     if (form.Modal)
                     {
                         messageBoxes.Add(form.Text);
