@@ -15,7 +15,7 @@ namespace DataTransfer.Tests
         public class Host : IDisposable
         {
             private readonly Process script = Process.Start(new ProcessStartInfo("bash", Path.Combine(
-                AppDomain.CurrentDomain.BaseDirectory, "../../../../../003_WSCommunicatorSL/start.sh")) { UseShellExecute = false });
+                AppDomain.CurrentDomain.BaseDirectory, "../../../../../WSCommunicator.SL/start.sh")) { UseShellExecute = false });
 
             public Host()
             {
