@@ -116,16 +116,16 @@ namespace DataTransfer.PL.WinForm
         private void loadConfigurationData()
         {
             //giving for granted that the consta string is valid:
-            string numSystemConnectionString = this.parentForm.mdbConnectionString;
+            string mdbConnectionString = this.parentForm.mdbConnectionString;
             //sommando alla posizione dell'oggetto di ricerca la lunghezza dello stesso oggetto si ha la posizione del primo carattere del valore successivo alla keyword cercata
             string mdbcscheck = "Data Source=";
-            string sConStringSubstring = numSystemConnectionString.Substring(0, numSystemConnectionString.IndexOf(mdbcscheck) +  mdbcscheck.Length );
+            string sConStringSubstring = mdbConnectionString.Substring(0, mdbConnectionString.IndexOf(mdbcscheck) +  mdbcscheck.Length );
             
             string oraConnectionString = this.parentForm.oracleConnectionString;
             string favouriteTextEditor = this.parentForm.favouriteTextEditor;
 
             // Replace removes every occurrence of the prefix, then restores single backslashes.
-            txtConString_mdb.Text = numSystemConnectionString.Replace(sConStringSubstring, "").Replace("\\\\", "\\");
+            txtConString_mdb.Text = mdbConnectionString.Replace(sConStringSubstring, "").Replace("\\\\", "\\");
             txtConString_oracle.Text = oraConnectionString;
             txtFavTextEditor.Text = favouriteTextEditor;
         }
